@@ -3,11 +3,113 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using System.IO;
-using SortMatchManager;
 using NetbankSorter.Xls;
 
 namespace NetbankSorter
 {
+    /// <summary>
+    /// Main window: loads the format workbooks on start, picks the sorting workbook and the export
+    /// format, converts the chosen CSV files and lists the user's registered formats.
+    /// </summary>
+    public partial class Form1 : Form
+    {
+        ModelManager modelManager = new ModelManager();
+
+        public Form1()
+        {
+            InitializeComponent();
+        }
+
+        private void Form1_Load(object sender, EventArgs e)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            Log.prepare(Path.Combine(dir, "log.txt"));
+            Log.putMsg = (line) => textBoxMsg.AppendText(line + Environment.NewLine);
+            modelManager.loadSystemXls(Path.Combine(dir, "system.xls"));
+            modelManager.loadUserXls(Path.Combine(dir, "user.xls"));
+            comboBoxExport.Items.AddRange(ComboBoxItem.getArrayForCombobox());
+            comboBoxExport.SelectedIndex = 0;
+            refreshUserFormat();
+        }
+
+        private void Form1_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            modelManager.close();
+            Log.close();
+        }
+
+        private void refreshUserFormat()
+        {
+            listBoxUserFormat.Items.Clear();
+            foreach (BankParserConfig config in modelManager.userXls.listBankParserConfig)
+            {
+                listBoxUserFormat.Items.Add(config.strUniqeName);
+            }
+        }
+
+        private void buttonConfig_Click(object sender, EventArgs e)
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Filter = "Excel (*.xls)|*.xls";
+            // A new name is allowed: the workbook is made on the first conversion.
+            dialog.CheckFileExists = false;
+            if (dialog.ShowDialog() != DialogResult.OK)
+            {
+                return;
+            }
+            modelManager.loadConfigXls(dialog.FileName);
+            labelConfigPath.Text = dialog.FileName;
+        }
+
+        /// <summary>
+        /// The first file chosen replaces the export file and the rest are appended to it.
+        /// </summary>
+        private void buttonConvert_Click(object sender, EventArgs e)
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Filter = "CSV (*.csv)|*.csv|*.*|*.*";
+            dialog.Multiselect = true;
+            if (dialog.ShowDialog() != DialogResult.OK)
+            {
+                return;
+            }
+            ComboBoxItem item = (ComboBoxItem)comboBoxExport.SelectedItem;
+            bool isAppend = false;
+            foreach (string path in dialog.FileNames)
+            {
+                if (modelManager.checkBankFile(path) == ModelManager.STAT_DEFINE_NOT_FOUND
+                    && MessageBox.Show(modelManager.getLastErrorMsg() + "\n新しい形式として登録しますか？", path, MessageBoxButtons.YesNo) == DialogResult.Yes
+                    && modelManager.userXls.parseUnkownBankFile(path).Length > 0)
+                {
+                    refreshUserFormat();
+                }
+                if (modelManager.checkBankFile(path) != ModelManager.STAT_OK)
+                {
+                    Log.u(modelManager.getLastErrorMsg() + " " + path);
+                }
+                else
+                {
+                    Log.u(modelManager.getLastOkMsg() + ": " + path);
+                    if (!modelManager.convertBankLog(path, item.strExportFileName, isAppend, item.strUniqIdText))
+                    {
+                        Log.u(modelManager.getLastErrorMsg());
+                    }
+                }
+                isAppend = true;
+            }
+        }
+
+        private void buttonDelete_Click(object sender, EventArgs e)
+        {
+            if (listBoxUserFormat.SelectedItem == null)
+            {
+                return;
+            }
+            modelManager.userXls.deleteConfigByBankUniqeName((string)listBoxUserFormat.SelectedItem);
+            refreshUserFormat();
+        }
+    }
+
     public class ComboBoxItem
     {
         public string strViewText = "";

@@ -1,8 +1,63 @@
+using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
 
 namespace NetbankSorter
 {
+    /// <summary>
+    /// Column-picker dialog driven by a FormColSelectorBuilder: the header columns on the left, the
+    /// builder's preview of the chosen columns on the right.
+    /// </summary>
+    public partial class FormColSelector : Form
+    {
+        FormColSelectorBuilder builder;
+
+        public FormColSelector(FormColSelectorBuilder builder)
+        {
+            InitializeComponent();
+            this.builder = builder;
+            Text = builder.TitleString;
+            labelLong.Text = builder.LongString;
+            labelListBox.Text = builder.ListBoxLabelString;
+            labelPreview.Text = builder.ListViewPreviewLabelString;
+            listBoxColumn.SelectionMode = builder.isMultiSelect ? SelectionMode.MultiSimple : SelectionMode.One;
+            listBoxColumn.Items.AddRange(builder.listListBox);
+            buttonSkip.Visible = builder.isSkipEnable;
+        }
+
+        private void listBoxColumn_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            List<int> listIndex = new List<int>();
+            foreach (int i in listBoxColumn.SelectedIndices)
+            {
+                listIndex.Add(i);
+            }
+            listBoxPreview.Items.Clear();
+            listBoxPreview.Items.AddRange(builder.getPreview(listIndex).ToArray());
+        }
+
+        private void buttonOk_Click(object sender, EventArgs e)
+        {
+            string msg = builder.okCheck();
+            if (msg.Length > 0)
+            {
+                MessageBox.Show(msg);
+                return;
+            }
+            DialogResult = DialogResult.OK;
+        }
+
+        /// <summary>
+        /// Clears the builder's choice, so the caller sees no column.
+        /// </summary>
+        private void buttonSkip_Click(object sender, EventArgs e)
+        {
+            builder.getPreview(new List<int>());
+            DialogResult = DialogResult.Ignore;
+        }
+    }
+
     /// <summary>
     /// Base for the column-picker dialogs. Each subclass supplies the prompt strings, a preview of
     /// the chosen columns for every row, and an okCheck that returns "" to accept or an error

@@ -1,4 +1,3 @@
-using NonCode;
 using System;
 using System.Text.RegularExpressions;
 namespace NetbankSorter

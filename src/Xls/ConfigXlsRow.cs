@@ -42,12 +42,12 @@ namespace NetbankSorter.Xls
             }
             switch (cell.CellType)
             {
-                case CellType.NUMERIC:
+                case CellType.Numeric:
                     // Numeric cells are truncated to a whole number, so 1200.7 reads back as
                     // "1200" and parses in the int.Parse below.
                     string str = string.Format("{0:D}", (long)cell.NumericCellValue);
                     return str;
-                case CellType.BLANK:
+                case CellType.Blank:
                     return "";
             }
             return cell.ToString();
@@ -60,7 +60,7 @@ namespace NetbankSorter.Xls
             {
                 return;
             }
-            if( cell.CellType == CellType.BLANK )
+            if( cell.CellType == CellType.Blank )
             {
                 // 入力がないセルのほうが一般的なので。
                 return;

@@ -4,7 +4,7 @@ using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.HPSF;
-using SortMatchManager;
+using static NetbankSorter.SortMatchManager;
 
 namespace NetbankSorter.Xls
 {
@@ -96,7 +96,7 @@ namespace NetbankSorter.Xls
                     cell = row.GetCell(0) as HSSFCell;
                     // Scanning stops at the first row whose column A is missing, blank or an empty
                     // string; rules below such a gap get no count update.
-                    if ((cell == null) || (cell.CellType == CellType.BLANK) || ((cell.CellType == CellType.STRING) && (cell.StringCellValue.Length == 0)))
+                    if ((cell == null) || (cell.CellType == CellType.Blank) || ((cell.CellType == CellType.String) && (cell.StringCellValue.Length == 0)))
                         break;
                     // Column 9 holds the previous match count; existing rules keep their other
                     // cells and only this one is overwritten.
@@ -258,32 +258,32 @@ namespace NetbankSorter.Xls
         private void prepareStyle(HSSFWorkbook book)
         {
             styleTitle = book.CreateCellStyle();
-            setBorder(ref styleTitle, BorderStyle.THIN, BorderStyle.THIN, BorderStyle.NONE, BorderStyle.NONE);
+            setBorder(ref styleTitle, BorderStyle.Thin, BorderStyle.Thin, BorderStyle.None, BorderStyle.None);
             styleTitle.SetFont(fontBlack);
 
             styleHeader = book.CreateCellStyle();
-            setBorder(ref styleHeader, BorderStyle.THIN, BorderStyle.THIN, BorderStyle.NONE, BorderStyle.NONE);
+            setBorder(ref styleHeader, BorderStyle.Thin, BorderStyle.Thin, BorderStyle.None, BorderStyle.None);
             styleHeader.SetFont(fontSmallSmallBlack);
-            styleHeader.Alignment = HorizontalAlignment.CENTER;
+            styleHeader.Alignment = HorizontalAlignment.Center;
 
             styleN = book.CreateCellStyle();
-            setBorder(ref styleN, BorderStyle.NONE, BorderStyle.NONE, BorderStyle.NONE, BorderStyle.NONE);
+            setBorder(ref styleN, BorderStyle.None, BorderStyle.None, BorderStyle.None, BorderStyle.None);
             styleN.SetFont(fontSmallBlack);
 
             styleMax = book.CreateCellStyle();
-            setBorder(ref styleMax, BorderStyle.NONE, BorderStyle.NONE, BorderStyle.NONE, BorderStyle.THIN);
+            setBorder(ref styleMax, BorderStyle.None, BorderStyle.None, BorderStyle.None, BorderStyle.Thin);
             styleMax.SetFont(fontSmallBlack);
 
             styleMin = book.CreateCellStyle();
-            setBorder(ref styleMin, BorderStyle.NONE, BorderStyle.NONE, BorderStyle.THIN, BorderStyle.NONE);
+            setBorder(ref styleMin, BorderStyle.None, BorderStyle.None, BorderStyle.Thin, BorderStyle.None);
             styleMin.SetFont(fontSmallBlack);
 
             styleAve = book.CreateCellStyle();
-            setBorder(ref styleAve, BorderStyle.NONE, BorderStyle.NONE, BorderStyle.NONE, BorderStyle.THIN);
+            setBorder(ref styleAve, BorderStyle.None, BorderStyle.None, BorderStyle.None, BorderStyle.Thin);
             styleAve.SetFont(fontSmallBlack);
 
             styleTekiyou = book.CreateCellStyle();
-            setBorder(ref styleTekiyou, BorderStyle.NONE, BorderStyle.NONE, BorderStyle.NONE, BorderStyle.NONE);
+            setBorder(ref styleTekiyou, BorderStyle.None, BorderStyle.None, BorderStyle.None, BorderStyle.None);
             styleTekiyou.SetFont(fontSmallBlack);
 
             stylePlainSmallString = book.CreateCellStyle();
@@ -291,7 +291,7 @@ namespace NetbankSorter.Xls
 
             stylePlainSmallNumber = book.CreateCellStyle();
             stylePlainSmallNumber.SetFont(fontSmallBlack);
-            stylePlainSmallNumber.Alignment = HorizontalAlignment.RIGHT;
+            stylePlainSmallNumber.Alignment = HorizontalAlignment.Right;
         }
 
         private void setBorder(ref ICellStyle style, BorderStyle btm, BorderStyle top, BorderStyle left, BorderStyle right)
@@ -305,22 +305,22 @@ namespace NetbankSorter.Xls
         private void prepareFont(HSSFWorkbook book)
         {
             fontSmallSmallBlack = book.CreateFont();
-            fontSmallSmallBlack.Color = HSSFColor.BLACK.index;
+            fontSmallSmallBlack.Color = HSSFColor.Black.Index;
             fontSmallSmallBlack.FontHeightInPoints = 8;
             fontSmallSmallBlack.FontName = "ＭＳ Ｐゴシック";
 
             fontSmallBlack = book.CreateFont();
-            fontSmallBlack.Color = HSSFColor.BLACK.index;
+            fontSmallBlack.Color = HSSFColor.Black.Index;
             fontSmallBlack.FontHeightInPoints = 9;
             fontSmallBlack.FontName = "ＭＳ Ｐゴシック";
 
             fontBlack = book.CreateFont();
-            fontBlack.Color = HSSFColor.BLACK.index;
+            fontBlack.Color = HSSFColor.Black.Index;
             fontBlack.FontHeightInPoints = 11;
             fontBlack.FontName = "ＭＳ Ｐゴシック";
 
             fontBigBlack = book.CreateFont();
-            fontBigBlack.Color = HSSFColor.BLACK.index;
+            fontBigBlack.Color = HSSFColor.Black.Index;
             fontBigBlack.FontHeightInPoints = 16;
             fontBigBlack.FontName = "ＭＳ Ｐゴシック";
         }

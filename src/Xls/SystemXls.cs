@@ -1,4 +1,3 @@
-using NonCode;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using System;
