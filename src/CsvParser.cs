@@ -102,6 +102,11 @@ namespace NetbankSorter {
 					// カンマなので、カレント位置を進める
 					i = i + 1;
 				}
+				// A line ending in a comma leaves its last, empty cell and the row still open.
+				if (cells.Count > 0) {
+					cells.Add("");
+					rows.Add(cells);
+				}
 
 				// 最後にTrimToSize()で、ArrayListの使用領域を最小化
 				rows.TrimToSize();
