@@ -294,17 +294,19 @@ namespace NetbankSorter
             protected void setPrice(string[] ary, ref Model model)
             {
                 int val;
-                // An amount that parses to UNDEF, times a positive factor, stays negative and is
-                // reset to UNDEF; a factor of -1 lets a column holding negatives produce positive
-                // amounts.
-                val = getInt(ary, config.iDebitCollIndex) * config.iDebitCollFactor;
+                // An amount that getInt cannot read stays UNDEF whatever the factor; a negative
+                // product is reset to UNDEF, so a factor of -1 lets a column holding negatives
+                // produce positive amounts.
+                val = getInt(ary, config.iDebitCollIndex);
+                if (val != UNDEF) val *= config.iDebitCollFactor;
                 if ( val < 0 )
                 {
                     val = UNDEF;
                 }
                 model.setKarikata_kingaku(val);
 
-                val = getInt(ary, config.iCreditCollIndex) * config.iCreditCollFactor;
+                val = getInt(ary, config.iCreditCollIndex);
+                if (val != UNDEF) val *= config.iCreditCollFactor;
                 if (val < 0)
                 {
                     val = UNDEF;

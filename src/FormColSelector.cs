@@ -332,14 +332,15 @@ namespace NetbankSorter
     }
 
     /// <summary>
-    /// Withdrawal column picker. It reuses the deposit picker's numeric check and preview, but Skip
-    /// stays enabled because it is inherited.
+    /// Withdrawal column picker. It reuses the deposit picker's numeric check and preview, but offers
+    /// no Skip, because FormatCreator needs a withdrawal column.
     /// </summary>
     public class FormColSelectorCreditBuilder : FormColSelectorDebitBuilder
     {
         public FormColSelectorCreditBuilder(string name, string[] header, List<string[]> all) : base(name, header, all)
         {
             this.isMultiSelect = false;
+            this.isSkipEnable = false;
             LongString = "出金・支出・支払い額の欄を左側のボックスから選択。入出金が同じ欄でも再度選択して下さい。";
             TitleString = "出金・支出・支払い額欄の選択" + name;
             ListBoxLabelString = "出金・支出・支払い額欄の選択";

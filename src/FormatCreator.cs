@@ -85,8 +85,8 @@ namespace NetbankSorter {
                 Log.u("作成処理がキャンセルされました");
                 return -1 ;
             }
-            // Unlike the deposit step, this takes listIndex[0] unchecked, so the withdrawal dialog
-            // must return at least one column.
+            // Unlike the deposit step, this takes listIndex[0] unchecked; the withdrawal dialog
+            // offers no Skip, so it returns at least one column.
             config.iCreditCollIndex  = frmCredit.listIndex[0];
             config.iCreditCollFactor = 1;
             Log.u("出金欄の選択終了");

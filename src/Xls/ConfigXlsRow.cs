@@ -239,18 +239,15 @@ namespace NetbankSorter.Xls
             {
                 return;
             }
-            // The original amount is captured once, on the first call, so this row must get
-            // putInfo before putInfo2 for each transaction.
-            if (anbunOrgPrice == 0)
+            // The original amount is captured from each entry, so this row must get putInfo
+            // before putInfo2 for each transaction.
+            if (model.getKarikata_kingaku() == UNDEF_MIN)
             {
-                if (model.getKarikata_kingaku() == UNDEF_MIN)
-                {
-                    anbunOrgPrice = model.getKashikata_kingaku();
-                }
-                else
-                {
-                    anbunOrgPrice = model.getKarikata_kingaku();
-                }
+                anbunOrgPrice = model.getKashikata_kingaku();
+            }
+            else
+            {
+                anbunOrgPrice = model.getKarikata_kingaku();
             }
             // Truncation to int can drop a fraction; putInfo2 uses the remainder, so the two parts
             // always add up to the original. For example 0.75 of 1001 gives 750 and 251.
