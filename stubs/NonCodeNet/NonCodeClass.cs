@@ -9,6 +9,7 @@ namespace NonCodeNet
         public string GetCodeName(ref byte[] buf, bool isStrict)
         {
             DetectionResult result = CharsetDetector.DetectFromBytes(buf);
+            // Nothing to go by (an empty file): the statements this reads are Japanese.
             if (result.Detected == null || result.Detected.Encoding == null)
             {
                 return "Shift_JIS";
