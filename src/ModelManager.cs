@@ -134,10 +134,11 @@ namespace NetbankSorter {
                 return false;
             }
 
-            // Without a loaded sorting workbook, output goes to the folder of the input CSV.
-            if (basedir.Length == 0)
+            // Without a loaded sorting workbook, output goes to the folder of each input CSV.
+            string outdir = basedir;
+            if (outdir.Length == 0)
             {
-                basedir = new System.IO.FileInfo(path).Directory.FullName + "\\";
+                outdir = new System.IO.FileInfo(path).Directory.FullName + "\\";
             }
             //読み込みこむ
             String name = new System.IO.FileInfo(path).Name;
@@ -214,7 +215,7 @@ namespace NetbankSorter {
                     if (fw == null)
                     {
                         //初回
-                        fw = new System.IO.StreamWriter(basedir + outfile, isAppend, System.Text.Encoding.GetEncoding("Shift_JIS"));
+                        fw = new System.IO.StreamWriter(outdir + outfile, isAppend, System.Text.Encoding.GetEncoding("Shift_JIS"));
                         string exportBegin = model.getExportBegin(typeId);
                         exportEnd  =model.getExportEnd(typeId);
                         if (exportBegin.Length > 0)
@@ -256,16 +257,17 @@ namespace NetbankSorter {
                 Log.u("" + totalConvert + "件のデータを変換しました。");
             }
 
+            string xlsPath = configPath;
             if (sortMatchManager.getNoMatchCount() > 0)
             {
                 Log.u("振り分けルールに合致しないデータが" + sortMatchManager.getNoMatchCount() + "件ありました。");
                 // Unmatched entries with no sorting workbook loaded are saved to a default file in
-                // basedir.
-                if (configPath.Length == 0) configPath = basedir + "振り分け設定.xls";
+                // the output folder.
+                if (xlsPath.Length == 0) xlsPath = outdir + "振り分け設定.xls";
             }
 
             //振り分けマッチをExcelに出力
-            sortMatchManager.saveAsXls(configPath,parserConfig.strUniqeName);
+            sortMatchManager.saveAsXls(xlsPath,parserConfig.strUniqeName);
 
 
             return true;

@@ -24,11 +24,15 @@ namespace NetbankSorter.Tests
         public void MatchedEntriesAreExportedAndUnmatchedOnesSuggestedInTheSortingBook()
         {
             string book = TestFiles.WriteSortingBook(dir, "テスト銀行",
-                new[] { "水道光熱費", "", "課対仕入込", "普通預金", "", "", "", "", "電気" });
+                new[] { "水道光熱費", "", "課対仕入込", "普通預金", "", "", "", "", "電気" },
+                new string[0],
+                new[] { "雑費", "", "", "普通預金", "", "", "", "", "ガス" });
             string csv = TestFiles.WriteCsv(dir, "bank.csv", TestFiles.SJIS, HEADER,
                 "2013/04/09,,\"1,000\",電気代",
                 "2013/04/10,3000,,振込 ヤマダ",
                 "2013/04/20,5000,,振込 ヤマダ",
+                "2013/04/25,,2000,ガス代",
+                "2013/04/26,,500,手数料",
                 "合計,8000,1000,");
             ModelManager manager = TestFiles.Manager(dir, book);
 
@@ -37,20 +41,27 @@ namespace NetbankSorter.Tests
             Assert.True(manager.convertBankLog(csv, "yayoi.txt", false, "yayoi07"));
             manager.close();
 
-            Assert.Equal(new[] {
-                "\"2000\",,\"\",\"20130409\",\"水道光熱費\",\"\",\"\",\"課対仕入込\",1000,0,\"普通預金\",\"\",\"\",\"\",1000,0,\"電気代\",\"\",\"\",0,\"\",\"\",0,0,\"no\""
-            }, File.ReadAllLines(Path.Combine(dir, "yayoi.txt"), TestFiles.SJIS));
+            string[] export = File.ReadAllLines(Path.Combine(dir, "yayoi.txt"), TestFiles.SJIS);
+            Assert.Equal(2, export.Length);
+            Assert.Equal("\"2000\",,\"\",\"20130409\",\"水道光熱費\",\"\",\"\",\"課対仕入込\",1000,0,\"普通預金\",\"\",\"\",\"\",1000,0,\"電気代\",\"\",\"\",0,\"\",\"\",0,0,\"no\"", export[0]);
 
+            // A rule below an empty row keeps its place and gets its own count; suggestions go
+            // below it.
             HSSFSheet sheet = TestFiles.ReadSheet(book, "テスト銀行");
             Assert.Equal(1, sheet.GetRow(2).GetCell(9).NumericCellValue);
-            HSSFRow suggestion = (HSSFRow)sheet.GetRow(3);
+            Assert.Null(sheet.GetRow(3).GetCell(0));
+            Assert.Equal("雑費", sheet.GetRow(4).GetCell(0).StringCellValue);
+            Assert.Equal("ガス", sheet.GetRow(4).GetCell(8).StringCellValue);
+            Assert.Equal(1, sheet.GetRow(4).GetCell(9).NumericCellValue);
+            Assert.Equal("手数料", sheet.GetRow(6).GetCell(8).StringCellValue);
+            HSSFRow suggestion = (HSSFRow)sheet.GetRow(5);
             Assert.Equal("普通預金", suggestion.GetCell(0).StringCellValue);
             Assert.Equal("テスト銀行", suggestion.GetCell(1).StringCellValue);
             Assert.Equal(3000, suggestion.GetCell(6).NumericCellValue);
             Assert.Equal(5000, suggestion.GetCell(7).NumericCellValue);
             Assert.Equal("振込 ヤマダ", suggestion.GetCell(8).StringCellValue);
             Assert.Equal(2, suggestion.GetCell(9).NumericCellValue);
-            Assert.Null(sheet.GetRow(4));
+            Assert.Null(sheet.GetRow(7));
         }
 
         [Fact]
@@ -76,9 +87,13 @@ namespace NetbankSorter.Tests
             string csvDir = Path.Combine(dir, "csv");
             Directory.CreateDirectory(csvDir);
             string csv = TestFiles.WriteCsv(csvDir, "bank.csv", TestFiles.SJIS, HEADER, "2013/04/09,,1000,電気代");
+            string otherDir = Path.Combine(dir, "other");
+            Directory.CreateDirectory(otherDir);
+            string otherCsv = TestFiles.WriteCsv(otherDir, "bank.csv", TestFiles.SJIS, HEADER, "2013/05/09,,2000,ガス代");
             ModelManager manager = TestFiles.Manager(dir, null);
 
             Assert.True(manager.convertBankLog(csv, "yayoi.txt", false, "yayoi07"));
+            Assert.True(manager.convertBankLog(otherCsv, "yayoi.txt", false, "yayoi07"));
             manager.close();
 
             Assert.False(File.Exists(Path.Combine(csvDir, "yayoi.txt")));
@@ -88,6 +103,10 @@ namespace NetbankSorter.Tests
             Assert.Equal("未分類", sheet.GetRow(2).GetCell(0).StringCellValue);
             Assert.Equal(-1000, sheet.GetRow(2).GetCell(6).NumericCellValue);
             Assert.Equal("電気代", sheet.GetRow(2).GetCell(8).StringCellValue);
+            // A later file in another folder gets its own book beside it.
+            Assert.Null(sheet.GetRow(3));
+            sheet = TestFiles.ReadSheet(Path.Combine(otherDir, "振り分け設定.xls"), "テスト銀行");
+            Assert.Equal("ガス代", sheet.GetRow(2).GetCell(8).StringCellValue);
         }
 
         [Fact]

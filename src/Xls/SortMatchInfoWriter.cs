@@ -86,18 +86,20 @@ namespace NetbankSorter.Xls
                 }
 
                 i = 0;
-                // After this loop i points at the first empty row, so suggested rules are appended
-                // directly after the existing rules.
-                for (; ; )
+                int gaps = 0;
+                // After this loop i points past the last row, so suggested rules are appended
+                // below every existing rule.
+                for (; i <= sheet.LastRowNum; ++i)
                 {
                     row = sheet.GetRow(i) as HSSFRow;
-                    if (row == null)
-                        break;
-                    cell = row.GetCell(0) as HSSFCell;
-                    // Scanning stops at the first row whose column A is missing, blank or an empty
-                    // string; rules below such a gap get no count update.
+                    cell = (row == null) ? null : row.GetCell(0) as HSSFCell;
+                    // A row whose column A is missing, blank or an empty string is a gap, which the
+                    // rule loader skips too: it gets no count, and the rules below it keep theirs.
                     if ((cell == null) || (cell.CellType == CellType.Blank) || ((cell.CellType == CellType.String) && (cell.StringCellValue.Length == 0)))
-                        break;
+                    {
+                        if (i >= 2) gaps++;
+                        continue;
+                    }
                     // Column 9 holds the previous match count; existing rules keep their other
                     // cells and only this one is overwritten.
                     cell = row.GetCell(MATCHED_RESULT_COLPOS) as HSSFCell;
@@ -106,11 +108,12 @@ namespace NetbankSorter.Xls
                         cell = row.CreateCell(MATCHED_RESULT_COLPOS) as HSSFCell;
                     }
                     tmp = 0;
-                    // Match indices are offset by the two top rows (title and header), so sheet
-                    // row i maps to key i - 2; for example sheet row 5 reads matchCount[3].
-                    if (matchCount.ContainsKey(i - 2))
+                    // Match indices are offset by the two top rows (title and header) and the gaps
+                    // above, so sheet row i maps to key i - 2 - gaps; for example sheet row 5 below
+                    // no gap reads matchCount[3].
+                    if (matchCount.ContainsKey(i - 2 - gaps))
                     {
-                        tmp = matchCount[i - 2];
+                        tmp = matchCount[i - 2 - gaps];
                     }
                     // Rows 0 and 1 are the title and header, so no count is written there,
                     // although the cell may still be created.
@@ -119,7 +122,6 @@ namespace NetbankSorter.Xls
                         cell.SetCellValue(tmp);
                         cell.CellStyle = stylePlainSmallNumber;
                     }
-                    ++i;
                 }
             }
             else
