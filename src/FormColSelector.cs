@@ -243,7 +243,8 @@ namespace NetbankSorter
         {
             foreach (string ptn in patterns)
             {
-                listPtns.Add(new Regex(ptn, RegexOptions.Compiled));
+                // ECMAScript keeps \d to the ASCII digits that int.Parse in convert reads.
+                listPtns.Add(new Regex(ptn, RegexOptions.Compiled | RegexOptions.ECMAScript));
             }
         }
 

@@ -59,6 +59,11 @@ namespace NetbankSorter.Tests
             builder = new FormColSelectorDateBuilder("a.csv", new[] { "年", "月", "日", "和暦" }, rows);
             Assert.Equal("H25.04.10 -> 2013年04月10日", builder.getPreview(new List<int> { 3 })[0]);
             Assert.Equal("年月日のパタンに合致していない行があります", builder.okCheck());
+            // Full-width digits are no date digits.
+            rows.Add(new[] { "２０１３", "４", "１１", "２０１３/04/11" });
+            builder = new FormColSelectorDateBuilder("a.csv", new[] { "年", "月", "日", "和暦" }, rows);
+            Assert.Equal("２０１３/４/１１", builder.getPreview(new List<int> { 0, 1, 2 })[2]);
+            Assert.Equal("年月日のパタンに合致していない行があります", builder.okCheck());
         }
 
         [Fact]
