@@ -29,8 +29,8 @@ namespace NetbankSorter {
 
         /// <summary>
         /// Blocking GET that reads a Shift_JIS response line by line into the queue. The state
-        /// moves WAIT then CONNECTION_CLOSED, even on web errors, so a polling thread can tell when
-        /// it is done.
+        /// moves WAIT then CONNECTION_CLOSED, even on web errors or a connection lost while reading,
+        /// so a polling thread can tell when it is done.
         /// </summary>
         public void get(string url) {
             stat = WAIT ;
@@ -56,6 +56,8 @@ namespace NetbankSorter {
             } catch (WebException wcex) {
                 Log.d("get exception");
                 onWebException(wcex );
+            } catch (IOException ioex) {
+                Log.d("get io exception:" + ioex.ToString());
             } finally {
                 if (st != null) {
                     st.Close();
@@ -193,9 +195,11 @@ namespace NetbankSorter {
         /// </summary>
         public string getResultAsync() {
             // Count is read outside the lock. Removal is locked, so only one thread should drain
-            // the queue.
+            // the queue. The state is read before the count: the request thread sets
+            // CONNECTION_CLOSED only after queueing its last line.
+            int statBefore = stat;
             if (listHtml.Count == 0) {
-                if( stat==CONNECTION_CLOSED ){
+                if( statBefore==CONNECTION_CLOSED ){
                     stat = END ;
                 }
                 return null;
@@ -211,7 +215,7 @@ namespace NetbankSorter {
         }
 
         Stream st;
-        int stat = INIT;
+        volatile int stat = INIT;
         public int getStatus(){
             return stat ;
         }
