@@ -27,7 +27,14 @@ namespace NetbankSorter.Xls
             HSSFSheet sheet = null;
 
             fileStream = new FileStream(path, FileMode.Open);
-            hssfworkbook = new HSSFWorkbook(fileStream);
+            try
+            {
+                hssfworkbook = new HSSFWorkbook(fileStream);
+            }
+            finally
+            {
+                fileStream.Close();
+            }
 
             for (int si=0;si<hssfworkbook.NumberOfSheets;si++)
             {
@@ -44,8 +51,6 @@ namespace NetbankSorter.Xls
                     Log.d("ConfigXls#laod exception:" + ee.ToString());
                 }
             }
-
-            fileStream.Close();
 
         }
         /// <summary>

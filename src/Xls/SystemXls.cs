@@ -26,7 +26,15 @@ namespace NetbankSorter.Xls
             if (fi.Exists == true)
             {
                 this.file = new FileStream(path, FileMode.Open);
-                this.book = new HSSFWorkbook(file);
+                try
+                {
+                    this.book = new HSSFWorkbook(file);
+                }
+                catch
+                {
+                    this.file.Close();
+                    throw;
+                }
             }
             else
             {

@@ -91,6 +91,7 @@ namespace NetbankSorter.Xls {
             // case-sensitive and exact.
             while(true) {
                 if(frmBankName .ShowDialog () == System.Windows.Forms .DialogResult .Cancel ){
+                    frmBankName.Dispose();
                     return "";
                 }
                 bool isSameFound = false ;
@@ -108,6 +109,7 @@ namespace NetbankSorter.Xls {
             }
             BankParserConfig config = fc.getConfig();
             config.strUniqeName = frmBankName.nameResult ;
+            frmBankName.Dispose();
             listBankParserConfig.Add(config);
 
 
@@ -115,6 +117,8 @@ namespace NetbankSorter.Xls {
             // FileMode.Create truncates the workbook, so the whole book is written back, including
             // the rebuilt config sheet.
             if(book != null && userXlsPath.Length > 0 ){
+                // The stream that loaded the workbook is still open on the same path.
+                if(file != null ){ file.Close(); }
                 file = new System.IO.FileStream (userXlsPath  , System.IO.FileMode.Create);
                 writeBankParserConfig();
                 book.Write (file );
@@ -140,6 +144,8 @@ namespace NetbankSorter.Xls {
             listBankParserConfig.Remove(conf );
             
             if(book != null && userXlsPath.Length > 0 ){
+                // The stream that loaded the workbook is still open on the same path.
+                if(file != null ){ file.Close(); }
                 file = new System.IO.FileStream (userXlsPath  , System.IO.FileMode.Create);
                 writeBankParserConfig();
                 book.Write (file );
