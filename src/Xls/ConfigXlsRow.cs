@@ -137,12 +137,14 @@ namespace NetbankSorter.Xls
                 return;
             }
             // Text like "A[[3]]\nB[[1]]" gives a factor of 3 / (3 + 1) = 0.75; without the
-            // bracketed weights the split is half and half.
+            // bracketed weights, or with weights that add up to zero, the split is half and half.
+            // An empty or unreadable weight counts as zero.
             if ( m2.Success && m2.Groups.Count == 5)
             {
-                double price1 = double.Parse(m2.Groups[2].Value);
-                double price2 = double.Parse(m2.Groups[4].Value);
-                anbunFactor = price1 / (price1 + price2);
+                double price1, price2;
+                double.TryParse(m2.Groups[2].Value, out price1);
+                double.TryParse(m2.Groups[4].Value, out price2);
+                anbunFactor = (price1 + price2 > 0) ? price1 / (price1 + price2) : 0.5;
                 mDebitName = m2.Groups[1].Value;
                 mDebitName2 = m2.Groups[3].Value;
             }
