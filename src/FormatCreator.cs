@@ -10,8 +10,8 @@ namespace NetbankSorter {
 
         /// <summary>
         /// Reads the CSV, with its encoding detected, and runs the date, deposit, withdrawal and
-        /// description dialogs in that order. Returns ST_OK on success, ST_FILE_NOT_FOUNT, or -1
-        /// (ST_CANCEL) if any dialog is cancelled.
+        /// description dialogs in that order. Returns ST_OK on success, ST_FILE_NOT_FOUNT, or
+        /// ST_CANCEL if any dialog is cancelled.
         /// </summary>
         public int create(string file) {
             Log.u("処理を開始します。");
@@ -42,7 +42,7 @@ namespace NetbankSorter {
             FormColSelectorDateBuilder frmDateBuilder = new FormColSelectorDateBuilder(fi.Name, header , body );
             if(new FormColSelector(frmDateBuilder).ShowDialog () == System.Windows.Forms.DialogResult.Cancel ){
                 Log.u("作成処理がキャンセルされました");
-                return -1 ;
+                return ST_CANCEL;
             }
 
             string dst = "";
@@ -68,7 +68,7 @@ namespace NetbankSorter {
             FormColSelectorDebitBuilder frmDebit = new FormColSelectorDebitBuilder(fi.Name, header, body);
             if( new FormColSelector(frmDebit ).ShowDialog () == System.Windows.Forms .DialogResult .Cancel ){
                 Log.u("作成処理がキャンセルされました");
-                return -1 ;
+                return ST_CANCEL;
             }
             // The deposit column may be skipped. In that case iDebitCollIndex keeps the value
             // BankParserConfig gives it.
@@ -83,7 +83,7 @@ namespace NetbankSorter {
             FormColSelectorCreditBuilder frmCredit = new FormColSelectorCreditBuilder(fi.Name , header , body);
             if(new FormColSelector(frmCredit ).ShowDialog () == System.Windows.Forms .DialogResult .Cancel ){
                 Log.u("作成処理がキャンセルされました");
-                return -1 ;
+                return ST_CANCEL;
             }
             // Unlike the deposit step, this takes listIndex[0] unchecked; the withdrawal dialog
             // offers no Skip, so it returns at least one column.
@@ -110,11 +110,11 @@ namespace NetbankSorter {
             FormColSelectorTekiyouBuilder frmTekiyou = new FormColSelectorTekiyouBuilder(fi.Name , header , body);
             if(new FormColSelector(frmTekiyou ).ShowDialog () == System.Windows.Forms .DialogResult .Cancel ){
                 Log.u("作成処理がキャンセルされました");
-                return -1 ;
+                return ST_CANCEL;
             }
             config .listAppendixCollIndex .AddRange(frmTekiyou.listIndex.ToArray());
             Log.u("適用欄の選択終了");
-            return 0;
+            return ST_OK;
         }
 
         public NetbankSorter.Xls.BankParserConfig getConfig(){

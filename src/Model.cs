@@ -352,13 +352,13 @@ namespace NetbankSorter
         }
 
         /// <summary>
-        /// int.MinValue + 1 marks a missing debit amount. An empty cell parses to 0, not this
+        /// Loader.UNDEF marks a missing debit amount. An empty cell parses to 0, not this
         /// marker, so the marker comes only from a setter or from the literal "-2147483647" in the
         /// input.
         /// </summary>
         public bool isInCome()
         {
-            if (karikata_kingaku != int.MinValue + 1)
+            if (karikata_kingaku != Loader.UNDEF)
             {
                 return true;
             }
@@ -384,11 +384,11 @@ namespace NetbankSorter
         /// <summary>エクスポート用のCSV行を作る</summary>
         public String getExportCsvLine(String id)
         {
-            if (id.CompareTo("yayoi07") == 0)
+            if (id.CompareTo(ComboBoxItem.YAYOI_07) == 0)
             {
                 return toYayoiCsv();
             }
-            else if (id.CompareTo("miroku12") == 0)
+            else if (id.CompareTo(ComboBoxItem.MIROKU_12) == 0)
             {
                 return toMiroku(id);
             }
@@ -400,7 +400,7 @@ namespace NetbankSorter
         /// </summary>
         public String getExportBegin(String id)
         {
-            if (id.CompareTo("miroku12") == 0)
+            if (id.CompareTo(ComboBoxItem.MIROKU_12) == 0)
             {
                 return "[Journal-1],";
             }
@@ -412,7 +412,7 @@ namespace NetbankSorter
         /// </summary>
         public String getExportEnd(String id)
         {
-            if (id.CompareTo("miroku12") == 0)
+            if (id.CompareTo(ComboBoxItem.MIROKU_12) == 0)
             {
                 return "-end-,";
             }
@@ -424,11 +424,11 @@ namespace NetbankSorter
         /// </summary>
         private String convert(String id, String value)
         {
-            if (id.CompareTo("yayoi07") == 0)
+            if (id.CompareTo(ComboBoxItem.YAYOI_07) == 0)
             {
                 return value;
             }
-            else if (id.CompareTo("miroku12") == 0)
+            else if (id.CompareTo(ComboBoxItem.MIROKU_12) == 0)
             {
                 String res = value;
                 // For miroku12, the long tax-category labels are shortened. Text with neither
@@ -464,7 +464,7 @@ namespace NetbankSorter
             str += convert(id, karikata_zeikubun) + ",内税,";
             // If the debit amount is the missing marker, the credit amount fills its column, so
             // both sides carry the same figure.
-            if (karikata_kingaku == int.MinValue + 1)
+            if (karikata_kingaku == Loader.UNDEF)
             {
                 str += "" + kashikata_kingaku + ",";
             }
@@ -477,7 +477,7 @@ namespace NetbankSorter
             str += kashikata_hojyo_kamoku + ",";
             str += convert(id, kashikata_zeikubun) + ",内税,";
             // Same as above for the credit side: if it is missing, the debit amount fills it.
-            if (kashikata_kingaku == int.MinValue + 1)
+            if (kashikata_kingaku == Loader.UNDEF)
             {
                 str += "" + karikata_kingaku + ",";
             }
@@ -513,7 +513,7 @@ namespace NetbankSorter
             str += "\"" + karikata_bumon + "\",";
             str += "\"" + karikata_zeikubun + "\",";
             // Same missing-amount swap as in toMiroku.
-            if (karikata_kingaku == int.MinValue + 1)
+            if (karikata_kingaku == Loader.UNDEF)
             {
                 str += "" + kashikata_kingaku + ",";
             }
@@ -526,7 +526,7 @@ namespace NetbankSorter
             str += "\"" + kashikata_hojyo_kamoku + "\",";
             str += "\"" + kashikata_bumon + "\",";
             str += "\"" + kashikata_zeikubun + "\",";
-            if (kashikata_kingaku == int.MinValue + 1)
+            if (kashikata_kingaku == Loader.UNDEF)
             {
                 str += "" + karikata_kingaku + ",";
             }

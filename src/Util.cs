@@ -22,9 +22,9 @@ namespace NetbankSorter
 
         public static DateTime GetDateTimeFromUnixTime(long unixtime)
         {
-            // 10^7 ticks per second. Going from local time to Unix time and back gives the same
-            // time, minus any fraction of a second.
-            TimeSpan timespan = new TimeSpan(unixtime * (long)Math.Pow(10, 7));
+            // Going from local time to Unix time and back gives the same time, minus any fraction
+            // of a second.
+            TimeSpan timespan = new TimeSpan(unixtime * TimeSpan.TicksPerSecond);
             return (UNIX_EPOCH + timespan).ToLocalTime();
         }
     }

@@ -73,9 +73,9 @@ namespace NetbankSorter.Xls
             {
                 BankParserConfig obj = new BankParserConfig();
                 // parse returns the row to continue from. This loop ends only when it returns
-                // int.MinValue + 1.
+                // UNDEF.
                 rowIndex = obj.parse(this.sheet, rowIndex);
-                if (rowIndex == int.MinValue + 1)
+                if (rowIndex == BankParserConfig.UNDEF)
                 {
                     // 終了
                     return;
