@@ -16,14 +16,11 @@ namespace NetbankSorter
             NonCodeClass non = new NonCodeClass();
 
             Stream fs = null;
-            Stream fswrite = null;
             BinaryReader br = null;
-            BinaryWriter bw = null;
 
             string codename = "";
             try
             {
-                string basedir = AppDomain.CurrentDomain.BaseDirectory;
                 fs = File.Open(path, FileMode.Open, FileAccess.Read);
                 br = new BinaryReader(fs);
 
@@ -35,27 +32,19 @@ namespace NetbankSorter
                 codename = non.GetCodeName(ref buf, false);
 
             }
-            catch (System.Exception ee)
-            {
-                throw ee;
-            }
             finally
             {
                 if (br != null)
                     br.Close();
                 if (fs != null)
                     fs.Close();
-                if (bw != null)
-                    bw.Close();
-                if (fswrite != null)
-                    fswrite.Close();
             }
 
             // The detector's name for UTF-8 has no hyphen, so it is mapped to the name GetEncoding
             // accepts; every other name is passed through as returned.
             if (codename.CompareTo("UTF8") == 0)
             {
-                return Encoding.GetEncoding("UTF-8"); ;
+                return Encoding.GetEncoding("UTF-8");
             }
             return Encoding.GetEncoding(codename);
         }

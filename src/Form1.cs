@@ -324,8 +324,6 @@ namespace NetbankSorter
             public PayPalLoader(BankParserConfig config)
                 : base(config)
             {
-                this.config = config;
-                datePattern = new Regex(config.strYMDPattern);
                 try
                 {
                     // Each key is optional; a missing dictionary entry throws and the default set

@@ -288,16 +288,14 @@ namespace NetbankSorter
             // 数値以外の情報が含まれている
             //--------------------
             Regex number = new Regex("^[\\d\\-]*$", RegexOptions.Compiled);
-            bool isAllOk = true;
             string errMsg = "数値以外の情報が含まれているため継続出来ません";
             foreach (string[] temp in listListViewAll)
             {
                 foreach (int i in listIndex)
                 {
                     Match m = number.Match(temp[i]);
-                    // isAllOk is always true here, so this rejects as soon as any selected cell
-                    // fails the number pattern.
-                    if (!(m.Success == isAllOk))
+                    // Rejects as soon as any selected cell fails the number pattern.
+                    if (!m.Success)
                     {
                         return errMsg;
                     }
@@ -381,7 +379,6 @@ namespace NetbankSorter
                 return "使用する列を選択して下さい";
             }
 
-            Regex number = new Regex("^[\\d\\-]*$", RegexOptions.Compiled);
             return "";
         }
 

@@ -23,8 +23,7 @@ namespace NetbankSorter {
             }
             config  = new NetbankSorter.Xls.BankParserConfig();
 
-            StreamReader sr = null;
-            sr = new StreamReader(file, CharasetDetector.GetCode(file));
+            StreamReader sr = new StreamReader(file, CharasetDetector.GetCode(file));
             string headerLine = sr.ReadLine();
             // The first line is taken as the header, and its raw text is stored so the bank can be
             // recognised later.
@@ -45,11 +44,6 @@ namespace NetbankSorter {
                 return ST_CANCEL;
             }
 
-            string dst = "";
-            foreach(int listversion in frmDateBuilder.listIndex ){
-                if(dst.Length >0 ){dst += ",";}
-                dst += "" + listversion; 
-            }
             config .listDateCollIndex .AddRange( frmDateBuilder.listIndex.ToArray());
             // The date is stored as year, month and day at positions 0, 1 and 2 of the chosen
             // pattern. Only the year takes an offset, which comes from the pattern the date dialog

@@ -189,7 +189,7 @@ namespace NetbankSorter.Xls
             }
             if (def.CompareTo("YMDPattern") == 0)
             {
-                this.strYMDPattern = getCellString(1); ;
+                this.strYMDPattern = getCellString(1);
                 return true;
             }
             return false;

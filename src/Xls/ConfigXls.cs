@@ -131,7 +131,6 @@ namespace NetbankSorter.Xls
         public int contains(string line, Model model)
         {
             if (rows == null) return 0;
-            int result = 0;
             for (int index = 0; index < rows.Count; index++)
             {
                 if (rows[index].contains(line, model))
@@ -142,7 +141,7 @@ namespace NetbankSorter.Xls
                     return 1;
                 }
             }
-            return result;
+            return 0;
         }
         public int getLastMatchRowIndex()
         {

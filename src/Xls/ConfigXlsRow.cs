@@ -45,8 +45,7 @@ namespace NetbankSorter.Xls
                 case CellType.Numeric:
                     // Numeric cells are truncated to a whole number, so 1200.7 reads back as
                     // "1200" and parses in the int.Parse below.
-                    string str = string.Format("{0:D}", (long)cell.NumericCellValue);
-                    return str;
+                    return string.Format("{0:D}", (long)cell.NumericCellValue);
                 case CellType.Blank:
                     return "";
             }

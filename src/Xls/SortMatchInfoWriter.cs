@@ -60,7 +60,6 @@ namespace NetbankSorter.Xls
 
             prepareStyle(book);
 
-            int rowCnt = 0;
             int cellCnt = 0;
             int i = 0;
             HSSFRow row;
@@ -253,8 +252,7 @@ namespace NetbankSorter.Xls
         /// </summary>
         private static HSSFCell newCell(HSSFRow row, ref int cellCnt)
         {
-            HSSFCell ret = row.CreateCell(cellCnt++) as HSSFCell;
-            return ret;
+            return row.CreateCell(cellCnt++) as HSSFCell;
         }
 
         private void prepareStyle(HSSFWorkbook book)
