@@ -251,9 +251,9 @@ namespace NetbankSorter
 
             public override Model parse(System.IO.StreamReader sr, string line)
             {
-                string[] tmp = CsvParser.parse(line);
+                string[] cells = CsvParser.parse(line);
 
-                string date = join(tmp, config.listDateCollIndex , "/");
+                string date = join(cells, config.listDateCollIndex , "/");
                 Match m = datePattern.Match(date);
                 if( m.Success == false )
                 {
@@ -284,10 +284,10 @@ namespace NetbankSorter
 
                 model.setTorihiki_hiduke(hiduke);
 
-                setPrice(tmp, ref model);
+                setPrice(cells, ref model);
 
-                model.setTekiyou(join(tmp, config.listAppendixCollIndex, " "));
-                model.setShiwake_memo(join(tmp, config.listNoteCollIndex, " "));
+                model.setTekiyou(join(cells, config.listAppendixCollIndex, " "));
+                model.setShiwake_memo(join(cells, config.listNoteCollIndex, " "));
                 return model;
             }
 

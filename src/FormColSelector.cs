@@ -163,7 +163,7 @@ namespace NetbankSorter
             List<string> list = new List<string>();
 
             bool isAllOk = true;
-            foreach (string[] temp in listListViewAll)
+            foreach (string[] row in listListViewAll)
             {
                 string line = "";
                 foreach (int i in listIndex)
@@ -174,7 +174,7 @@ namespace NetbankSorter
                     {
                         line += "/";
                     }
-                    line += temp[i];
+                    line += row[i];
                 }
                 // convert appends " -> yyyy年mm月dd日" on success, or "" on failure, so the preview
                 // shows the raw text followed by the parsed date.
@@ -289,11 +289,11 @@ namespace NetbankSorter
             //--------------------
             Regex number = new Regex("^[\\d\\-]*$", RegexOptions.Compiled);
             string errMsg = "数値以外の情報が含まれているため継続出来ません";
-            foreach (string[] temp in listListViewAll)
+            foreach (string[] row in listListViewAll)
             {
                 foreach (int i in listIndex)
                 {
-                    Match m = number.Match(temp[i]);
+                    Match m = number.Match(row[i]);
                     // Rejects as soon as any selected cell fails the number pattern.
                     if (!m.Success)
                     {
@@ -309,7 +309,7 @@ namespace NetbankSorter
         {
             List<string> list = new List<string>();
 
-            foreach (string[] temp in listListViewAll)
+            foreach (string[] row in listListViewAll)
             {
                 string line = "";
                 foreach (int i in listIndex)
@@ -318,7 +318,7 @@ namespace NetbankSorter
                     {
                         line += " ";
                     }
-                    line += temp[i];
+                    line += row[i];
                 }
 
                 list.Add(line);
@@ -386,7 +386,7 @@ namespace NetbankSorter
         {
             List<string> list = new List<string>();
 
-            foreach (string[] temp in listListViewAll)
+            foreach (string[] row in listListViewAll)
             {
                 string line = "";
                 foreach (int i in listIndex)
@@ -395,7 +395,7 @@ namespace NetbankSorter
                     {
                         line += " ";
                     }
-                    line += temp[i];
+                    line += row[i];
                 }
 
                 list.Add(line);

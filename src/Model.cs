@@ -57,7 +57,7 @@ namespace NetbankSorter
             this.shikibetsu_flg = cells[i]; ++i;
             // An empty cell keeps the field default: -1 for the slip number, 0 for the other
             // numbers.
-            if (C(cells[i]))
+            if (isNotEmpty(cells[i]))
                 this.denpyou_no = int.Parse(cells[i]); ++i;
             this.kessan = cells[i]; ++i;
             this.torihiki_hiduke = cells[i]; ++i;
@@ -65,34 +65,34 @@ namespace NetbankSorter
             this.karikata_hojyo_kamoku = cells[i]; ++i;
             this.karikata_bumon = cells[i]; ++i;
             this.karikata_zeikubun = cells[i]; ++i;
-            if (C(cells[i]))
+            if (isNotEmpty(cells[i]))
                 this.karikata_kingaku = int.Parse(cells[i]); ++i;
-            if (C(cells[i]))
+            if (isNotEmpty(cells[i]))
                 this.karikata_zeikingaku = int.Parse(cells[i]); ++i;
             this.kashikata_kamoku = cells[i]; ++i;
             this.kashikata_hojyo_kamoku = cells[i]; ++i;
             this.kashikata_bumon = cells[i]; ++i;
             this.kashikata_zeikubun = cells[i]; ++i;
-            if (C(cells[i]))
+            if (isNotEmpty(cells[i]))
                 this.kashikata_kingaku = int.Parse(cells[i]); ++i;
-            if (C(cells[i]))
+            if (isNotEmpty(cells[i]))
                 this.kashikata_zeikingaku = int.Parse(cells[i]); ++i;
             this.tekiyou = cells[i]; ++i;
             this.bangou = cells[i]; ++i;
             this.kijitsu = cells[i]; ++i;
-            if (C(cells[i]))
+            if (isNotEmpty(cells[i]))
                 type = int.Parse(cells[i]); ++i;
             this.seiseimoto = cells[i]; ++i;
             this.shiwake_memo = cells[i]; ++i;
-            if (C(cells[i]))
+            if (isNotEmpty(cells[i]))
                 this.fusen1 = int.Parse(cells[i]); ++i;
-            if (C(cells[i]))
+            if (isNotEmpty(cells[i]))
                 this.fusen2 = int.Parse(cells[i]); ++i;
             this.tyousei = cells[i]; ++i;
         }
 
         /// <summary>値が空でないかを判定する</summary>
-        private static bool C(String str)
+        private static bool isNotEmpty(String str)
         {
             if (str == null)
                 return false;

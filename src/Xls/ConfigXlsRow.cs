@@ -140,10 +140,10 @@ namespace NetbankSorter.Xls
             // An empty or unreadable weight counts as zero.
             if ( m2.Success && m2.Groups.Count == 5)
             {
-                double price1, price2;
-                double.TryParse(m2.Groups[2].Value, out price1);
-                double.TryParse(m2.Groups[4].Value, out price2);
-                anbunFactor = (price1 + price2 > 0) ? price1 / (price1 + price2) : 0.5;
+                double weight1, weight2;
+                double.TryParse(m2.Groups[2].Value, out weight1);
+                double.TryParse(m2.Groups[4].Value, out weight2);
+                anbunFactor = (weight1 + weight2 > 0) ? weight1 / (weight1 + weight2) : 0.5;
                 mDebitName = m2.Groups[1].Value;
                 mDebitName2 = m2.Groups[3].Value;
             }

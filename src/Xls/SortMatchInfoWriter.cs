@@ -65,7 +65,7 @@ namespace NetbankSorter.Xls
             HSSFRow row;
             HSSFCell cell;
             Dictionary<int, int> matchCount;
-            int tmp;
+            int count;
 
             if( isNewSheet == false )
             {
@@ -106,19 +106,19 @@ namespace NetbankSorter.Xls
                     {
                         cell = row.CreateCell(MATCHED_RESULT_COLPOS) as HSSFCell;
                     }
-                    tmp = 0;
+                    count = 0;
                     // Match indices are offset by the two top rows (title and header) and the gaps
                     // above, so sheet row i maps to key i - 2 - gaps; for example sheet row 5 below
                     // no gap reads matchCount[3].
                     if (matchCount.ContainsKey(i - 2 - gaps))
                     {
-                        tmp = matchCount[i - 2 - gaps];
+                        count = matchCount[i - 2 - gaps];
                     }
                     // Rows 0 and 1 are the title and header, so no count is written there,
                     // although the cell may still be created.
                     if (i >= 2)
                     {
-                        cell.SetCellValue(tmp);
+                        cell.SetCellValue(count);
                         cell.CellStyle = stylePlainSmallNumber;
                     }
                 }
