@@ -242,7 +242,7 @@ namespace NetbankSorter.Xls
             }
             // The original amount is captured from each entry, so this row must get putInfo
             // before putInfo2 for each transaction.
-            if (model.getKarikata_kingaku() == UNDEF_MIN)
+            if (model.getKarikata_kingaku() == Loader.UNDEF)
             {
                 anbunOrgPrice = model.getKashikata_kingaku();
             }
@@ -253,7 +253,7 @@ namespace NetbankSorter.Xls
             // Truncation to int can drop a fraction; putInfo2 uses the remainder, so the two parts
             // always add up to the original. For example 0.75 of 1001 gives 750 and 251.
             int price = (int) (anbunFactor * anbunOrgPrice);
-            if ( model.getKarikata_kingaku() == UNDEF_MIN )
+            if ( model.getKarikata_kingaku() == Loader.UNDEF )
             {
                 model.setKashikata_kingaku(price);
             }
@@ -281,7 +281,7 @@ namespace NetbankSorter.Xls
             model.setKashikata_zeikubun(mCreditTaxType);
             int price = (int)(anbunFactor * anbunOrgPrice);
             price = anbunOrgPrice - price;
-            if (model.getKarikata_kingaku() == UNDEF_MIN)
+            if (model.getKarikata_kingaku() == Loader.UNDEF)
             {
                 model.setKashikata_kingaku(price);
             }
