@@ -267,6 +267,8 @@ namespace NetbankSorter {
             }
 
             //振り分けマッチをExcelに出力
+            // With no sorting workbook and nothing unmatched there is nothing to suggest.
+            if (xlsPath.Length == 0) return true;
             sortMatchManager.saveAsXls(xlsPath,parserConfig.strUniqeName);
 
 

@@ -90,11 +90,18 @@ namespace NetbankSorter.Tests
             string otherDir = Path.Combine(dir, "other");
             Directory.CreateDirectory(otherDir);
             string otherCsv = TestFiles.WriteCsv(otherDir, "bank.csv", TestFiles.SJIS, HEADER, "2013/05/09,,2000,ガス代");
+            string emptyDir = Path.Combine(dir, "empty");
+            Directory.CreateDirectory(emptyDir);
+            string emptyCsv = TestFiles.WriteCsv(emptyDir, "bank.csv", TestFiles.SJIS, HEADER);
             ModelManager manager = TestFiles.Manager(dir, null);
 
             Assert.True(manager.convertBankLog(csv, "yayoi.txt", false, "yayoi07"));
             Assert.True(manager.convertBankLog(otherCsv, "yayoi.txt", false, "yayoi07"));
+            // A header-only file converts to nothing: no export file and no workbook.
+            Assert.True(manager.convertBankLog(emptyCsv, "yayoi.txt", false, "yayoi07"));
             manager.close();
+
+            Assert.Equal(new[] { emptyCsv }, Directory.GetFiles(emptyDir));
 
             Assert.False(File.Exists(Path.Combine(csvDir, "yayoi.txt")));
             HSSFSheet sheet = TestFiles.ReadSheet(Path.Combine(csvDir, "振り分け設定.xls"), "テスト銀行");
